@@ -1,0 +1,89 @@
+#region usings
+using System;
+using System.ComponentModel.Composition;
+
+using VVVV.PluginInterfaces.V1;
+using VVVV.PluginInterfaces.V2;
+using VVVV.Core.Logging;
+#endregion usings
+
+//the vvvv plugin namespace
+namespace VVVV.Nodes
+{
+    #region PluginInfo
+    [PluginInfo(Name = "RescaleFFT",
+                Category = "Value",
+                Help = "Rescales the linear FFT bands to a log scale",
+                Tags = "")]
+    #endregion PluginInfo
+    public class ValueRescaleFFTNode : IPluginEvaluate
+    {
+        #region fields & pins
+        [Input("FFT Input")]
+        private ISpread<double> FInput;
+        
+        [Input("Spread Count", DefaultValue = 16, IsSingle = true)]
+        private IDiffSpread<int> FSpreadCount;
+        
+        [Output("Output")]
+        private ISpread<double> FOutput;
+        
+        [Import()]
+        private ILogger FLogger;
+        
+        private int FCount;
+        private int FFFTCount;
+        private int[] FSliceCounts;
+        #endregion fields & pins
+
+        //called when data for any output pin is requested
+        public void Evaluate(int SpreadMax)
+        {
+            if (FSpreadCount.IsChanged || FFFTCount != FInput.SliceCount)
+            {
+                FFFTCount = FInput.SliceCount;
+
+                FCount = Math.Max(0, Math.Min(FSpreadCount[0], FFFTCount / 2));
+                FSliceCounts = new int[FCount];
+
+                //compute the band series as squares
+                for (int i = 1; i <= FCount; i++)
+                {
+                    FSliceCounts[i - 1] = i * i;
+                }
+                
+                //balance the series
+                var s = (double)FFFTCount / FSliceCounts.Sum();
+                
+                for (int i = 0; i < FCount; i++)
+                {
+                    FSliceCounts[i] = (int)Math.Max(Math.Round(FSliceCounts[i] * s), 1);
+                }
+                
+                if (FCount > 0)
+                    FSliceCounts[FCount - 1] += FFFTCount - FSliceCounts.Sum();
+            }
+            
+            FOutput.SliceCount = FCount;
+            
+            for (int i = 0; i < SpreadMax; i++)
+            {
+                FOutput[i] = FInput[i] * 2;
+            }
+        }
+    }
+    
+    public static class ArrayExtensions
+    {
+        public static int Sum(this int[] a)
+        {
+            var length = a.Length;
+            var sum = 0;
+            
+            for (int i = 0; i < length; i++)
+                sum += a[i];
+            
+            return sum;
+        }
+    }
+}
