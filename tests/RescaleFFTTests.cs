@@ -28,8 +28,14 @@ public class RescaleFFTTests
     }
 
     [Theory]
+    [InlineData("001_Values", new double[] { 1, 20, 115 }, new double[0])]
+    [InlineData("002_RescaleFFT", new double[] { 1, 20, 115 }, new double[0])]
+    [InlineData("003_ValueRescaleFFT", new double[] { 1, 20, 115 }, new double[0])]
     [InlineData("004_RenriNo", new double[] { 1, 20, 115 }, new double[] { 1, 5, 10 })]
+    [InlineData("005_ValueRescaleFFT", new double[] { 1, 20, 115 }, new double[0])]
     [InlineData("006_part", new double[] { 1.5, 5, 12 }, new double[] { 2, 5, 9 })]
+    [InlineData("007_part", new double[] { 1, 20, 115 }, new double[0])]
+    [InlineData("008_Values", new double[] { 1, 20, 115 }, new double[0])]
     public void SumsTheBinsIntoBands(string part, double[] output, double[] bandCounts)
     {
         var host = Load(part);
@@ -44,8 +50,14 @@ public class RescaleFFTTests
     }
 
     [Theory]
+    [InlineData("001_Values")]
+    [InlineData("002_RescaleFFT")]
+    [InlineData("003_ValueRescaleFFT")]
     [InlineData("004_RenriNo")]
+    [InlineData("005_ValueRescaleFFT")]
     [InlineData("006_part")]
+    [InlineData("007_part")]
+    [InlineData("008_Values")]
     public void RecomputesTheBandsOnChangeClampedToHalfTheBins(string part)
     {
         var host = Load(part);

@@ -1,3 +1,4 @@
+using System;
 using VVVV.PluginInterfaces.V1;
 using VVVV.PluginInterfaces.V2;
 using VVVV.Utils.VColor;
@@ -32,18 +33,45 @@ namespace VVVV.Nodes
 
         private int FCount;
 
+        private int FFFTCount;
+
+        private int[] FBandCounts;
+
         #endregion fields & pins
 
         //called when data for any output pin is requested
         public void Evaluate(int SpreadMax)
         {
-            FCount = FSpreadCount[0];
-
-            FOutput.SliceCount = FSpreadCount[0];
-
-            for (int i = 0; i < SpreadMax; i++)
+            if (FSpreadCount[0] != FCount || FFFTCount != FInput.SliceCount)
             {
-                FOutput[i] = FInput[i] * 2;
+                FFFTCount = FInput.SliceCount;
+                FCount = Math.Min(FSpreadCount[0], FFFTCount / 2);
+                FBandCounts = new int[FCount];
+
+                for (int i = 1; i <= FCount; i++)
+                {
+                    FBandCounts[i - 1] = i * i;
+                }
+
+                double scale = FFFTCount / (double)FBandCounts.Sum();
+
+                for (int i = 0; i < FCount; i++)
+                {
+                    FBandCounts[i] = (int)Math.Max(Math.Round(FBandCounts[i] * scale), 1);
+                }
+
+                if (FCount > 0)
+                    FBandCounts[FCount - 1] += FFFTCount - FBandCounts.Sum();
+            }
+
+            FOutput.SliceCount = FCount;
+
+            int start = 0;
+            for (int i = 0; i < FCount; i++)
+            {
+                FOutput[i] = 0;
+                for (int j = 0; j < FBandCounts[i]; j++)
+                    FOutput[i] += FInput[start++];
             }
         } //END of evaluate node
 

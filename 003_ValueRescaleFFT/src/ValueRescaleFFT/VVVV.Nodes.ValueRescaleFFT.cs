@@ -52,15 +52,28 @@ namespace VVVV.Nodes
 					FSliceCounts[i-1] = i * i;
 				}
 				
+				double scale = FFFTCount / (double)FSliceCounts.Sum();
+				
+				for (int i = 0; i < FCount; i++)
+				{
+					FSliceCounts[i] = (int)Math.Max(Math.Round(FSliceCounts[i] * scale), 1);
+				}
+				
+				if (FCount > 0)
+					FSliceCounts[FCount - 1] += FFFTCount - FSliceCounts.Sum();
+				
 			}
 
 			
-			FOutput.SliceCount = FSpreadCount[0];
+			FOutput.SliceCount = FCount;
 			
-			for (int j = 0; j < SpreadMax; j++)
+			int start = 0;
+			for (int j = 0; j < FCount; j++)
 			{
 				
-				FOutput[j] = FInput[j] * 2;
+				FOutput[j] = 0;
+				for (int index = 0; index < FSliceCounts[j]; index++)
+					FOutput[j] += FInput[start++];
 				
 			}
 			

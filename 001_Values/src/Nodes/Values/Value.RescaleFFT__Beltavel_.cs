@@ -1,5 +1,6 @@
 #region using
 
+using System;
 using System.ComponentModel.Composition;
 
 using VVVV.PluginInterfaces.V1;
@@ -45,24 +46,36 @@ namespace VVVV.Nodes
         [Import]
         private ILogger FLogger;
         private int FCount;
+        private int FFFTCount;
         private int[] FSliceCounts;
         #endregion fields & pins
 
         public void Evaluate(int SpreadMax)
         {
-            if (FSpreadCount.IsChanged)
+            if (FSpreadCount.IsChanged || FFFTCount != FInput.SliceCount)
             { 
-                FCount = FSpreadCount[0];
+                FFFTCount = FInput.SliceCount;
+                FCount = Math.Min(FSpreadCount[0], FFFTCount / 2);
                 FSliceCounts = new int[FCount];
                 for (int i = 1; i <= FCount; i++)
                 {
                     FSliceCounts[i - 1] = i * i;
                 } 
+                double scale = FFFTCount / (double)FSliceCounts.Sum();
+                for (int i = 0; i < FCount; i++)
+                {
+                    FSliceCounts[i] = (int)Math.Max(Math.Round(FSliceCounts[i] * scale), 1);
+                }
+                if (FCount > 0)
+                    FSliceCounts[FCount - 1] += FFFTCount - FSliceCounts.Sum();
             }
-            FOutput.SliceCount = FSpreadCount[0];
-            for (int i = 0; i < SpreadMax; i++)
+            FOutput.SliceCount = FCount;
+            int start = 0;
+            for (int i = 0; i < FCount; i++)
             {
-                FOutput[i] = FInput[i] * 2;
+                FOutput[i] = 0;
+                for (int j = 0; j < FSliceCounts[i]; j++)
+                    FOutput[i] += FInput[start++];
             }
 
         }

@@ -53,13 +53,26 @@ namespace VVVV.Nodes
 				{
 					FSliceCounts[i-1] = i * i;
 				}
+
+				var scale = (double)FFFTCount / FSliceCounts.Sum();
+
+				for (int i = 0; i < FCount; i++)
+				{
+					FSliceCounts[i] = (int)Math.Max(Math.Round(FSliceCounts[i] * scale), 1);
+				}
+
+				if (FCount > 0)
+					FSliceCounts[FCount - 1] += FFFTCount - FSliceCounts.Sum();
 			}
 
 			FOutput.SliceCount = FCount;
 
-			for (int i = 0; i < SpreadMax; i++)
+			var start = 0;
+			for (int i = 0; i < FCount; i++)
 			{
-				FOutput[i] = FInput[i] * 2;
+				FOutput[i] = 0;
+				for (var j = 0; j < FSliceCounts[i]; j++)
+					FOutput[i] += FInput[start++];
 			}
 		}
 	}

@@ -66,9 +66,12 @@ namespace VVVV.Nodes
             
             FOutput.SliceCount = FCount;
             
-            for (int i = 0; i < SpreadMax; i++)
+            var start = 0;
+            for (int i = 0; i < FCount; i++)
             {
-                FOutput[i] = FInput[i] * 2;
+                FOutput[i] = 0;
+                for (int j = 0; j < FSliceCounts[i]; j++)
+                    FOutput[i] += FInput[start++];
             }
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.Composition;
 
 using VVVV.PluginInterfaces.V1;
@@ -24,14 +25,38 @@ namespace VVVV.Nodes
 
 		[Import]
 		private ILogger FLogger;
+
+		private int FCount;
+		private int FFFTCount;
+		private int[] FBandCounts;
 		
 		public void Evaluate(int SpreadMax)
 		{
-			FOutput.SliceCount = FSpreadCount[0];
-
-			for (int i=0; i<SpreadMax; i++)
+			if (FSpreadCount[0] != FCount || FFFTCount != FInput.SliceCount)
 			{
-				FOutput[i] = FInput[i] * 2;
+				FFFTCount = FInput.SliceCount;
+				FCount = Math.Min(FSpreadCount[0], FFFTCount / 2);
+				FBandCounts = new int[FCount];
+				for (int i=1; i<=FCount; i++)
+				{
+					FBandCounts[i-1] = i * i;
+				}
+				double scale = FFFTCount / (double)SumArray(FBandCounts);
+				for (int i=0; i<FCount; i++)
+				{
+					FBandCounts[i] = (int)Math.Max(Math.Round(FBandCounts[i] * scale), 1);
+				}
+				if (FCount > 0)
+					FBandCounts[FCount-1] += FFFTCount - SumArray(FBandCounts);
+			}
+			FOutput.SliceCount = FCount;
+
+			int start = 0;
+			for (int i=0; i<FCount; i++)
+			{
+				FOutput[i] = 0;
+				for (int j=0; j<FBandCounts[i]; j++)
+					FOutput[i] += FInput[start++];
 			}
 		}
 		private int SumArray(int[] a)
