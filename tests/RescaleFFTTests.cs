@@ -46,7 +46,10 @@ public class RescaleFFTTests
     [Fact]
     public void NormalizeOffGivesPlainSums()
     {
-        Assert.Equal(new double[] { 3, 25, 108 }, Evaluate(Load("006_part"), 16, 3, 0));
+        var host = Load("006_part");
+        Assert.Equal(new double[] { 3, 25, 108 }, Evaluate(host, 16, 3, 0));
+        // 32 bands: the sum of their powers of two passes an int's range
+        Assert.Equal(new double[] { 57, 126, 300, 792, 427 }, Evaluate(host, 64, 32, 0).Skip(27));
     }
 
     [Theory]

@@ -47,16 +47,17 @@ namespace VVVV.Nodes
                 FFFTCount = FInput.SliceCount;
                 FCount = Math.Max(0, Math.Min(FSpreadCount[0], FFFTCount/2));
                 FBandCounts = new int[FCount];
+                double[] weights = new double[FCount];
 
                 for (int i = 0; i < FCount; i++)
                 {
-                    FBandCounts[i] = (int)Math.Pow(2, i);
+                    weights[i] = Math.Pow(2, i);
                 }
 
-                double unit = (double)FFFTCount / FBandCounts.Sum();
+                double unit = (double)FFFTCount / weights.Sum();
 
                 for (int i = 0; i < FCount; i++){
-                    FBandCounts[i] = (int)Math.Max(Math.Round(FBandCounts[i] * unit), 1);
+                    FBandCounts[i] = (int)Math.Max(Math.Round(weights[i] * unit), 1);
                 }
 
                 if (FCount > 0)
