@@ -54,7 +54,7 @@ namespace VVVV.Nodes
                     weights[i] = Math.Pow(2, i);
                 }
 
-                double unit = (double)FFFTCount / weights.Sum();
+                double unit = FFFTCount / weights.Sum();
 
                 for (int i = 0; i < FCount; i++){
                     FBandCounts[i] = (int)Math.Max(Math.Round(weights[i] * unit), 1);
